@@ -3,10 +3,16 @@ using UnityEngine;
 public class ArrowBlockInfo : BlockInfo {
 
     /// <summary>
-    /// Set in code, so hidden from the inspector.
+    /// Set in code from the arrow's facing, so hidden from the inspector.
     /// </summary>
     [HideInInspector]
     public Vector2 arrowDirection;
+
+    protected override void Start() {
+        base.Start();
+        // The ball is placed unrotated, so the facing is that of its arrow sprite.
+        arrowDirection = myTransform.FindChild("Arrow").up;
+    }
 
     protected override void SetRecord(bool add, int i) {
         record.SetArrow(add, i);

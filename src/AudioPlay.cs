@@ -109,17 +109,19 @@ public class AudioPlay : MonoBehaviour {
     /// </summary>
     public void Switch() { //on and off
         AudioSource[] audio = transform.GetComponentsInChildren<AudioSource>();
+        // The Menu has no SceneControl; the shared Data prefab holds the same setting.
+        LoadData data = (Resources.Load("Data", typeof(GameObject)) as GameObject).GetComponent<LoadData>();
 
-        if (sceneControl.data.sound) {
+        if (data.sound) {
             for(int i = 0; i < audio.Length; i++) {
                 audio[i].mute = true;
             }
-            sceneControl.data.sound = false;
+            data.sound = false;
         } else {
             for (int i = 0; i < audio.Length; i++) {
                 audio[i].mute = false;
             }
-            sceneControl.data.sound = true;
+            data.sound = true;
         }
     }
 }

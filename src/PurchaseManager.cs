@@ -32,6 +32,7 @@ public class PurchaseManager : MonoBehaviour, IStoreListener {
 	}
 
 	public void OnPurchaseFailed (Product item, PurchaseFailureReason r) {
+		GameObject.FindGameObjectWithTag("GameController").GetComponent<SceneControl>().OnPurchaseFailed();
 	}
 	#endregion
 
