@@ -238,9 +238,6 @@ public class SceneControl : MonoBehaviour {
 		textControl.SetContinueStyle(continueStyle,levelType);
 
 
-		//確認技能按鈕是否可用
-		CheckCanAddTime();
-
 		//設置增加幣數初始值
 		SetAddCoinNum();
 
@@ -268,6 +265,9 @@ public class SceneControl : MonoBehaviour {
 			InitialSkillNum("Step",ref addStepNum);
 		}
 		SetSkillText();
+
+		//確認技能按鈕是否可用（技能數初始化之後）
+		CheckCanAddTime();
 		SetMusicButton();//設置功能開關
 		SetSkillTutorialPanel();
 

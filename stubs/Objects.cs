@@ -131,6 +131,7 @@ namespace UnityEngine
                 parentTransform?.children.Remove(this);
                 parentTransform = value;
                 value?.children.Add(this);
+                if (value != null && value.gameObject.isPrefab && !gameObject.isPrefab) Engine.Prefab(gameObject);
             }
         }
 
