@@ -20,6 +20,7 @@ public class Host
         Engine.Reset(prefsFile);
         UnityEngine.Random.InitState(seed);
         Scenes.Register();
+        if (scene == null) return;
         SceneManager.LoadScene(scene);
         Engine.Frame();
     }

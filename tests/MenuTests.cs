@@ -1,0 +1,112 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class MenuTests
+{
+    [Fact]
+    public void J1_SplashOpensMenuAfterDelay()
+    {
+        var host = new Host(System.IO.Path.GetTempFileName(), 1);
+        Engine.Run(2.4f);
+        Assert.Equal("Logo", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.StartsWith("== Menu", host.Execute("wait 0.2"));
+    }
+
+    [Fact]
+    public void J2_MenuStartUnlocksByCoinsAndAnnouncesModes()
+    {
+        Play.Open("Menu", prefs: new[] { ("Coin", 120), ("Level_Time", 2) });
+        Engine.Frame();
+        Assert.Equal(1, PlayerPrefs.GetInt("Level_Strategy"));
+        Assert.False(Play.Shown("StrategyLock"));
+        Assert.False(Play.Shown("TimeLock"));
+        Assert.Equal("LockPanel", Play.State(4));
+        Assert.Contains("Time", Play.Text("LockPanelText"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Level_Time"));
+    }
+
+    [Fact]
+    public void J2_LockedModesShowLocksAndMusicToggleShowsSavedSetting()
+    {
+        var host = Play.Open("Menu");
+        host.Execute("tap MusicToggle");
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
+        Engine.Run(0.1f);
+        Assert.True(Play.Shown("StrategyLock") && Play.Shown("TimeLock"));
+        Assert.False(GameObject.Find("MusicToggle").GetComponent<Toggle>().isOn);
+        Assert.False(Play.Data.music);
+        Assert.False(GameObject.FindGameObjectWithTag("BGM").GetComponent<BGM>().audioSource.isPlaying);
+    }
+
+    [Fact]
+    public void J3_ModeButtonsEnterLevelOrShowHowToUnlock()
+    {
+        var host = Play.Open("Menu");
+        host.Execute("tap TimeButton");
+        Assert.Equal("LockPanel", Play.State(4));
+        Assert.Contains("200", Play.Text("LockPanelText"));
+        host.Execute("tap LockPanelClose");
+        PlayerPrefs.SetInt("Level_Strategy", 1);
+        host.Execute("tap StrategyButton");
+        Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.StartsWith("== Level (Strategy)", host.Execute("wait 1.1"));
+    }
+
+    [Fact]
+    public void J4_PanelsOpenAndCloseBackQuitsAndLinksOpen()
+    {
+        var host = Play.Open("Menu");
+        host.Execute("tap SettingButton");
+        Assert.Contains("panels: SettingPanel", host.Show());
+        host.Execute("back");
+        Assert.DoesNotContain("SettingPanel", host.Show());
+        Assert.False(Application.quit);
+        host.Execute("tap RateLink");
+        Assert.Contains("YOUR_STORE_PAGE", Application.openedURL);
+        host.Execute("tap TranslatorButton");
+        Assert.Contains("Translator", host.Show());
+        host.Execute("back");
+        Assert.False(Application.quit);
+        host.Execute("back");
+        Assert.True(Application.quit);
+    }
+
+    [Fact]
+    public void J5_MusicStaysOffAcrossScenesAndSoundMutesEffects()
+    {
+        var host = Play.Open("Menu");
+        BGM bgm = GameObject.FindGameObjectWithTag("BGM").GetComponent<BGM>();
+        Assert.True(bgm.audioSource.isPlaying);
+        host.Execute("tap MusicToggle");
+        Assert.False(bgm.audioSource.isPlaying);
+        host.Execute("tap ArcadeButton");
+        host.Execute("wait 1.2");
+        Assert.Single(GameObject.FindGameObjectsWithTag("BGM"));
+        Assert.Same(bgm, GameObject.FindGameObjectWithTag("BGM").GetComponent<BGM>());
+        Assert.Equal(bgm.arcade, bgm.audioSource.clip);
+        Assert.False(bgm.audioSource.isPlaying);
+        Assert.False(GameObject.Find("MusicToggle").GetComponent<Toggle>().isOn);
+        host.Execute("tap MusicToggle");
+        Assert.True(bgm.audioSource.isPlaying);
+        host.Execute("tap SoundToggle");
+        Assert.All(Play.Audio.GetComponentsInChildren<AudioSource>(), a => Assert.True(a.mute));
+        Assert.False(Play.Data.sound);
+    }
+
+    [Fact]
+    public void J6_LockAllFlipsLocksAndReplayStartsTutorial()
+    {
+        var host = Play.Open("Menu");
+        host.Execute("tap LockAllButton");
+        host.Execute("wait 0.1");
+        Assert.False(Play.Shown("StrategyLock") || Play.Shown("TimeLock"));
+        host.Execute("tap LockAllButton");
+        host.Execute("wait 0.1");
+        Assert.True(Play.Shown("StrategyLock") && Play.Shown("TimeLock"));
+        PlayerPrefs.SetInt("Tutorial", 1);
+        Assert.StartsWith("== Tutorial", host.Execute("tap TutorialButton"));
+        Assert.Equal(0, PlayerPrefs.GetInt("Tutorial"));
+    }
+}
