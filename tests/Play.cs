@@ -40,6 +40,7 @@ public static class Play
     public static SceneControl Scene => Controller.GetComponent<SceneControl>();
     public static InitializeBoard Board => Controller.GetComponent<InitializeBoard>();
     public static DataRecord Record => Controller.GetComponent<DataRecord>();
+    public static Edge Edge => GameObject.FindGameObjectWithTag("Edge").GetComponent<Edge>();
     public static AudioPlay Audio => GameObject.FindGameObjectWithTag("Audio").GetComponent<AudioPlay>();
     public static string Text(string name) => GameObject.Find(name)?.GetComponent<Text>().text;
     public static bool Shown(string name) => GameObject.Find(name) != null;
@@ -55,13 +56,12 @@ public static class Play
     /// <summary>The number and way of a plain ball with a clear path to a border segment of its own colour (or of another, for a miss).</summary>
     public static (int ball, string way) Shot(Host host, bool match = true, Type kind = null)
     {
-        Edge edge = GameObject.FindGameObjectWithTag("Edge").GetComponent<Edge>();
         for (int i = 0; i < host.balls.Count; i++)
         {
             BlockInfo b = host.balls[i];
             if (b.GetType() != (kind ?? typeof(BlockInfo))) continue;
             foreach (var (name, way) in ways)
-                if ((edge.GetEdgeColor(b.transform.position, way) == b.blockColor) == match && Clear(host, b, way))
+                if ((Edge.GetEdgeColor(b.transform.position, way) == b.blockColor) == match && Clear(host, b, way))
                     return (i + 1, name);
         }
         return (0, null);
