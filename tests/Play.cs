@@ -77,10 +77,11 @@ public static class Play
     public static T Replace<T>(Host host, int n, GameObject prefab) where T : BlockInfo
     {
         BlockInfo old = host.balls[n - 1];
-        var made = UnityEngine.Object.Instantiate(prefab, old.transform.position, Quaternion.identity);
-        Board.liveBlocks.Add(made);
         old.DestroyBlockNoDetect();
         Scene.DecreaseScore(1);
+        Engine.Frame();
+        var made = UnityEngine.Object.Instantiate(prefab, old.transform.position, Quaternion.identity);
+        Board.liveBlocks.Add(made);
         Engine.Frame();
         host.Show();
         return made.GetComponent<T>();
