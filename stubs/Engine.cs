@@ -306,7 +306,8 @@ namespace UnityEngine
         static void Triggers()
         {
             var now = new HashSet<(Collider2D, Collider2D)>();
-            var list = Colliders().ToList();
+            // What was destroyed before this frame is gone before its physics, as in Unity.
+            var list = Colliders().Where(c => !Doomed(c.gameObject)).ToList();
             for (int i = 0; i < list.Count; i++)
                 for (int j = i + 1; j < list.Count; j++)
                 {
@@ -319,6 +320,8 @@ namespace UnityEngine
                 }
             touching = now;
         }
+
+        static bool Doomed(GameObject g) => doomed.Contains(g) || (g.transform.parent != null && Doomed(g.transform.parent.gameObject));
 
         static void Pointer()
         {
