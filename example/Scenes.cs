@@ -328,6 +328,7 @@ public static class Scenes
         sc.deleteFreezeButton = Button("DeleteFreezeButton", hud, board.DeleteFreeze);
         sc.deleteFreezeText = Label("DeleteFreezeNum", sc.deleteFreezeButton.gameObject);
         sc.coinNum = Label("Coins", hud);
+        Button("SkipLevelButton", hud, sc.GoNextLevel);
 
         GameObject pause = Make("PauseMenu", canvas);
         Button("ResumeButton", pause, sc.TopBar);

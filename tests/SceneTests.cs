@@ -101,7 +101,7 @@ public class SceneTests
     public void J28_SkipLevelClearsTheBoardAndBuildsTheNext()
     {
         var host = Play.Round();
-        Play.Scene.GoNextLevel();
+        host.Execute("tap SkipLevelButton");
         Assert.Empty(Play.Board.liveBlocks);
         Play.Ready(host);
         Assert.Equal(3, Play.Board.level);
