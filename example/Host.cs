@@ -52,7 +52,7 @@ public class Host
 
     string Tap(string name)
     {
-        GameObject target = Engine.Live().FirstOrDefault(g => g.name == name && (g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null));
+        GameObject target = Shown().FirstOrDefault(g => g.name == name && (g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null));
         if (target == null) return "No button or toggle " + name + " is shown.\n";
         bool done = target.GetComponent<Button>() != null ? target.GetComponent<Button>().Click() : target.GetComponent<Toggle>().Click();
         return done ? "" : name + " is disabled.\n";
@@ -86,10 +86,10 @@ public class Host
         GameObject controller = GameObject.FindGameObjectWithTag("GameController");
         SceneControl sc = controller?.GetComponent<SceneControl>();
         s.Append($"== {SceneManager.GetActiveScene().name}{(sc != null ? $" ({sc.levelType}) clock {sc.currentTime:0.0}/{sc.playTime:0}" : "")}  time {Time.time:0.0}s  coins {PlayerPrefs.GetInt("Coin")}\n");
-        var texts = Engine.Live().Select(g => g.GetComponent<Text>()).Where(t => t != null && t.text != "").Select(t => t.name + ": " + t.text);
+        var texts = Shown().Select(g => g.GetComponent<Text>()).Where(t => t != null && t.text != "").Select(t => t.name + ": " + t.text);
         s.Append("texts: " + string.Join(" | ", texts) + "\n");
         s.Append("panels: " + string.Join(", ", Panels()) + "\n");
-        s.Append("buttons: " + string.Join(", ", Engine.Live().Where(g => g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null)
+        s.Append("buttons: " + string.Join(", ", Shown().Where(g => g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null)
             .Select(g => g.name + (g.GetComponent<Toggle>() is Toggle t ? (t.isOn ? " (on)" : " (off)") : g.GetComponent<Button>().interactable ? "" : " (disabled)"))) + "\n");
         if (Application.openedURL != null) s.Append("opened URL: " + Application.openedURL + "\n");
         ColorControl cc = controller?.GetComponent<ColorControl>();
@@ -111,6 +111,27 @@ public class Host
             s.Append("background: " + BackgroundName(cc, bg.spriteRenderer.color) + "\n");
         }
         return s.ToString();
+    }
+
+    /// <summary>The panels that the canvas animator slides in, by the state that shows each.</summary>
+    static readonly Dictionary<string, string> panelStates = new Dictionary<string, string>
+    {
+        ["PauseMenu"] = "PauseMenuEnter", ["FinishMenu"] = "FinishMenuEnter", ["ContinueMenu"] = "ContinueMenuEnter",
+        ["ErrorPanel"] = "ErrorEnter", ["Store"] = "EnterStore", ["InfoPanel"] = "AfterDoubleCoin", ["BuyCoinPanel"] = "SkillToCoin",
+        ["ColorPanel"] = "SkillToTheme", ["LockPanel"] = "LockPanel", ["SettingPanel"] = "SettingPanel",
+        ["TranslatorPanel"] = "Translator", ["QuitPanel"] = "Quit"
+    };
+
+    /// <summary>The active objects that are on screen: none inside a panel that is slid away.</summary>
+    static IEnumerable<GameObject> Shown()
+    {
+        var open = Panels().ToHashSet();
+        return Engine.Live().Where(g =>
+        {
+            for (Transform t = g.transform; t != null; t = t.parent)
+                if (panelStates.TryGetValue(t.name, out string state) && !open.Contains(state)) return false;
+            return true;
+        }).ToList();
     }
 
     static IEnumerable<string> Panels()

@@ -141,6 +141,7 @@ public class EndTests
         Assert.Equal(4, PlayerPrefs.GetInt("SkillNum_Time"));
         Assert.Equal(160, PlayerPrefs.GetInt("Coin"));
         Assert.Equal("160", Play.Text("StoreCoin"));
+        host.Execute("tap ThemeTab");
         host.Execute("tap ThemeCandyButton");
         Assert.Equal(60, PlayerPrefs.GetInt("Coin"));
         Assert.Equal(1, PlayerPrefs.GetInt("Theme_ThemeCandy"));
@@ -174,6 +175,7 @@ public class EndTests
     {
         var host = Ended(1, ("Coin", 5));
         host.Execute("tap StoreButton");
+        host.Execute("tap CoinTab");
         host.Execute("tap CoinPack1");
         Assert.True(Play.Shown("PurchaseError"));
         Assert.Equal("AfterDoubleCoin", Play.State(4));

@@ -31,6 +31,7 @@ public class MenuTests
     public void J2_LockedModesShowLocksAndMusicToggleShowsSavedSetting()
     {
         var host = Play.Open("Menu");
+        host.Execute("tap SettingButton");
         host.Execute("tap MusicToggle");
         UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
         Engine.Run(0.1f);
@@ -65,6 +66,7 @@ public class MenuTests
         Assert.False(Application.quit);
         host.Execute("tap RateLink");
         Assert.Contains("YOUR_STORE_PAGE", Application.openedURL);
+        host.Execute("tap SettingButton");
         host.Execute("tap TranslatorButton");
         Assert.Contains("Translator", host.Show());
         host.Execute("back");
@@ -79,6 +81,7 @@ public class MenuTests
         var host = Play.Open("Menu");
         BGM bgm = GameObject.FindGameObjectWithTag("BGM").GetComponent<BGM>();
         Assert.True(bgm.audioSource.isPlaying);
+        host.Execute("tap SettingButton");
         host.Execute("tap MusicToggle");
         Assert.False(bgm.audioSource.isPlaying);
         host.Execute("tap ArcadeButton");
@@ -88,6 +91,7 @@ public class MenuTests
         Assert.Equal(bgm.arcade, bgm.audioSource.clip);
         Assert.False(bgm.audioSource.isPlaying);
         Assert.False(GameObject.Find("MusicToggle").GetComponent<Toggle>().isOn);
+        host.Execute("tap PauseButton");
         host.Execute("tap MusicToggle");
         Assert.True(bgm.audioSource.isPlaying);
         host.Execute("tap SoundToggle");
@@ -99,13 +103,16 @@ public class MenuTests
     public void J6_LockAllFlipsLocksAndReplayStartsTutorial()
     {
         var host = Play.Open("Menu");
+        host.Execute("tap SettingButton");
         host.Execute("tap LockAllButton");
         host.Execute("wait 0.1");
         Assert.False(Play.Shown("StrategyLock") || Play.Shown("TimeLock"));
+        host.Execute("tap SettingButton");
         host.Execute("tap LockAllButton");
         host.Execute("wait 0.1");
         Assert.True(Play.Shown("StrategyLock") && Play.Shown("TimeLock"));
         PlayerPrefs.SetInt("Tutorial", 1);
+        host.Execute("tap SettingButton");
         Assert.StartsWith("== Tutorial", host.Execute("tap TutorialButton"));
         Assert.Equal(0, PlayerPrefs.GetInt("Tutorial"));
     }

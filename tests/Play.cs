@@ -32,6 +32,7 @@ public static class Play
     public static void Ready(Host host)
     {
         do Engine.Run(0.5f); while (Board.nextLevelLock || !Board.canCheckBlock);
+        Xunit.Assert.Empty(Engine.errors);
         host.Show();
     }
 

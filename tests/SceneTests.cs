@@ -10,6 +10,7 @@ public class SceneTests
     public void J25_TutorialGuidesBoardsRestartsOnMissAndReturnsToMenu()
     {
         var host = Play.Open("Menu");
+        host.Execute("tap SettingButton");
         host.Execute("tap TutorialButton");
         host.Execute("wait 0.5");
         Assert.Single(host.balls);
