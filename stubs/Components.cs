@@ -55,7 +55,8 @@ namespace UnityEngine
         static System.Random generator = new System.Random(0);
         public static void InitState(int seed) => generator = new System.Random(seed);
         public static int Range(int min, int max) => max <= min ? min : generator.Next(min, max);
-        public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
+        /// <summary>Both ends included.</summary>
+        public static float Range(float min, float max) => min + generator.Next(0, 1 << 24) / (float)((1 << 24) - 1) * (max - min);
         public static Vector3 insideUnitSphere
         {
             get

@@ -76,27 +76,31 @@ public class MenuTests
     }
 
     [Fact]
-    public void J5_MusicStaysOffAcrossScenesAndSoundMutesEffects()
+    public void J5_MusicAndSoundStayAsSetAcrossScenes()
     {
         var host = Play.Open("Menu");
         BGM bgm = GameObject.FindGameObjectWithTag("BGM").GetComponent<BGM>();
         Assert.True(bgm.audioSource.isPlaying);
         host.Execute("tap SettingButton");
         host.Execute("tap MusicToggle");
+        host.Execute("tap SoundToggle");
         Assert.False(bgm.audioSource.isPlaying);
+        Assert.All(Play.Audio.GetComponentsInChildren<AudioSource>(), a => Assert.True(a.mute));
+        host.Execute("tap SettingClose");
         host.Execute("tap ArcadeButton");
         host.Execute("wait 1.2");
         Assert.Single(GameObject.FindGameObjectsWithTag("BGM"));
         Assert.Same(bgm, GameObject.FindGameObjectWithTag("BGM").GetComponent<BGM>());
         Assert.Equal(bgm.arcade, bgm.audioSource.clip);
         Assert.False(bgm.audioSource.isPlaying);
-        Assert.False(GameObject.Find("MusicToggle").GetComponent<Toggle>().isOn);
-        host.Execute("tap PauseButton");
-        host.Execute("tap MusicToggle");
-        Assert.True(bgm.audioSource.isPlaying);
-        host.Execute("tap SoundToggle");
         Assert.All(Play.Audio.GetComponentsInChildren<AudioSource>(), a => Assert.True(a.mute));
-        Assert.False(Play.Data.sound);
+        host.Execute("tap PauseButton");
+        Assert.Contains("MusicToggle (off), SoundToggle (off)", host.Show());
+        host.Execute("tap MusicToggle");
+        host.Execute("tap SoundToggle");
+        Assert.True(bgm.audioSource.isPlaying);
+        Assert.All(Play.Audio.GetComponentsInChildren<AudioSource>(), a => Assert.False(a.mute));
+        Assert.True(Play.Data.music && Play.Data.sound);
     }
 
     [Fact]
