@@ -91,7 +91,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Behaviour
     {
-        public Sprite sprite;
         public Color color = new Color(1, 1, 1);
         /// <summary>The sprite's size in world units, as the host gives it.</summary>
         public Vector2 size = new Vector2(1, 1);
@@ -211,8 +210,7 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public float radius = 0.5f;
-        public Vector2 offset;
-        Vector2 Center => (Vector2)transform.position + offset;
+        Vector2 Center => transform.position;
         internal bool Overlaps(Collider2D other) => (Center - other.Center).magnitude < radius + other.radius;
         internal bool Contains(Vector2 p) => (Center - p).magnitude <= radius;
     }

@@ -24,7 +24,7 @@ namespace UnityEngine
         internal static string pendingScene, activeScene;
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         internal static Vector3 pointer;
-        public static int frameCount { get; private set; }
+        static int frameCount;
         /// <summary>Exceptions the scripts threw, as Unity would log them.</summary>
         public static readonly List<Exception> errors = new List<Exception>();
 
@@ -82,7 +82,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the message on the behaviour if its class (or a base) declares it, private or not.</summary>
-        public static object Send(MonoBehaviour mb, string message, params object[] args)
+        static void Send(MonoBehaviour mb, string message, params object[] args)
         {
             var key = (mb.GetType(), message);
             if (!methods.TryGetValue(key, out MethodInfo m))
@@ -92,14 +92,12 @@ namespace UnityEngine
                         .FirstOrDefault(x => x.Name == message && x.GetParameters().Length == args.Length);
                 methods[key] = m;
             }
-            if (m == null) return null;
+            if (m == null) return;
             try
             {
-                object result = m.Invoke(mb, args);
-                if (result is IEnumerator routine) StartCoroutine(mb, routine);
-                return result;
+                if (m.Invoke(mb, args) is IEnumerator routine) StartCoroutine(mb, routine);
             }
-            catch (TargetInvocationException e) { Fail(e.InnerException); return null; }
+            catch (TargetInvocationException e) { Fail(e.InnerException); }
         }
 
         static void Fail(Exception e)

@@ -10,9 +10,9 @@ using UnityEngine.UI;
 /// <summary>Starts scenes as the example does and finds what a player would look at.</summary>
 public static class Play
 {
-    public static Host Open(string scene, LevelType mode = LevelType.Arcade, int seed = 1, params (string key, int value)[] prefs)
+    public static Host Open(string scene, LevelType mode = LevelType.Arcade, params (string key, int value)[] prefs)
     {
-        var host = new Host(Path.GetTempFileName(), seed, null);
+        var host = new Host(Path.GetTempFileName(), 1, null);
         Data.levelType = mode;
         foreach (var (key, value) in prefs) PlayerPrefs.SetInt(key, value);
         SceneManager.LoadScene(scene);
@@ -21,10 +21,10 @@ public static class Play
     }
 
     /// <summary>A round whose board is built and whose feature tutorials are already seen.</summary>
-    public static Host Round(LevelType mode = LevelType.Arcade, int seed = 1, params (string, int)[] prefs)
+    public static Host Round(LevelType mode = LevelType.Arcade, params (string, int)[] prefs)
     {
         var seen = new[] { "Blank", "Freeze", "Boom", "Skill", "Arrow", "Blackhole" }.Select(t => (t + "Tutorial", 1));
-        Host host = Open("Level", mode, seed, prefs.Concat(seen).Append(("FirstEnterGame", 1)).ToArray());
+        Host host = Open("Level", mode, prefs.Concat(seen).Append(("FirstEnterGame", 1)).ToArray());
         Ready(host);
         return host;
     }
