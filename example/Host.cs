@@ -34,7 +34,7 @@ public class Host
         switch (words[0])
         {
             case "wait": Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
-            case "tap": said = Tap(words[1]); Engine.Frame(); break;
+            case "tap": said = Tap(words[1]); break;
             case "swipe": said = Swipe(words); break;
             case "touch":
                 said = Press(words[1], new Vector2(0, 0));
@@ -54,7 +54,10 @@ public class Host
     {
         GameObject target = Shown().FirstOrDefault(g => g.name == name && (g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null));
         if (target == null) return "No button or toggle " + name + " is shown.\n";
-        bool done = target.GetComponent<Button>() != null ? target.GetComponent<Button>().Click() : target.GetComponent<Toggle>().Click();
+        bool done = false;
+        Engine.Later(() => done = target.GetComponent<Button>() != null ? target.GetComponent<Button>().Click() : target.GetComponent<Toggle>().Click());
+        Engine.Frame();
+        Engine.Frame();
         return done ? "" : name + " is disabled.\n";
     }
 
@@ -122,14 +125,16 @@ public class Host
         ["TranslatorPanel"] = "Translator", ["QuitPanel"] = "Quit"
     };
 
-    /// <summary>The active objects that are on screen: none inside a panel that is slid away.</summary>
+    /// <summary>The active objects that are on screen: none inside a panel that is slid away, and none of
+    /// the round's own (under "Game") while the continue offer or the results cover it.</summary>
     static IEnumerable<GameObject> Shown()
     {
         var open = Panels().ToHashSet();
+        bool covered = open.Contains("ContinueMenuEnter") || open.Contains("FinishMenuEnter");
         return Engine.Live().Where(g =>
         {
             for (Transform t = g.transform; t != null; t = t.parent)
-                if (panelStates.TryGetValue(t.name, out string state) && !open.Contains(state)) return false;
+                if ((panelStates.TryGetValue(t.name, out string state) && !open.Contains(state)) || (covered && t.name == "Game")) return false;
             return true;
         }).ToList();
     }

@@ -155,7 +155,6 @@ public static class Scenes
         Button("RateLink", canvas, () => menu.OpenURL("https://example.com/YOUR_STORE_PAGE"));
         Button("TranslatorLink", canvas, () => menu.OpenURL("https://example.com/YOUR_TRANSLATOR_PAGE"));
         GameObject social = Make("SocialPanel", canvas);
-        menu.iosCn = Panel("iosCn", social, false); menu.iosEn = Panel("iosEn", social, false);
         menu.androidCn = Panel("androidCn", social, false); menu.androidEn = Panel("androidEn", social, false);
         menu.leaderboardImage = Add<Image>(Make("LeaderboardImage", social));
         menu.achivementImage = Add<Image>(Make("AchievementImage", social));
@@ -263,7 +262,7 @@ public static class Scenes
         GameObject g = Make("Background", null, "Background");
         SpriteRenderer back = Add<SpriteRenderer>(g, r => r.size = new Vector2(50, 89));
         bgTop = Add<SpriteRenderer>(Make("BgTop"), r => r.size = new Vector2(50, 89));
-        return Add<BackgroundColor>(g, b => { b.spriteRenderer = back; b.background = back; });
+        return Add<BackgroundColor>(g, b => { b.spriteRenderer = back; });
     }
 
     static void Level()
@@ -298,7 +297,6 @@ public static class Scenes
         board.planeRight = Make("PlaneRight").transform;
         sc.bgTop = bgTop.transform;
         sc.canvasAnim = canvasAnim;
-        sc.canvasScaler = canvas.GetComponent<CanvasScaler>();
         sc.masks = new[] { Add<RectMask2D>(Make("BoardMask", canvas), m => m.enabled = false) };
         sc.edge = edge.GetComponent<Edge>();
         sc.playTime = 30; sc.removeSteps = 10; sc.continueCoinNum = 50; sc.finishWaitTime = 1; sc.destroyBlockWaitTime = 0.5f;
@@ -351,7 +349,6 @@ public static class Scenes
         GameObject finish = Make("FinishMenu", canvas);
         sc.finishMenuTitle = Label("ResultTitle", finish);
         sc.typeImage = Add<Image>(Make("TypeImage", finish));
-        sc.titleLine = Add<Image>(Make("TitleLine", finish));
         sc.scoreCircle = Add<Image>(Make("ScoreCircle", finish));
         GameObject scoreBack = Make("FinalScoreBack", finish);
         Add<Image>(scoreBack);
@@ -382,7 +379,6 @@ public static class Scenes
         sc.purchaseErrorText = Label("PurchaseError", info, "The purchase did not go through.");
         sc.adsErrorText.gameObject.SetActive(false);
         sc.purchaseErrorText.gameObject.SetActive(false);
-        sc.nativeAd = Panel("NativeAd", finish, false);
 
         GameObject store = Make("Store", canvas);
         sc.storeCoin = Label("StoreCoin", store);
@@ -399,12 +395,12 @@ public static class Scenes
             Button("BuyTimeButton", store, sc.AddTimeStock), Button("BuyBoomButton", store, sc.AddBoomStock),
             Button("BuyFreezeButton", store, sc.AddFreezeStock), Button("BuyStepButton", store, sc.AddStepStock) };
         sc.skillPriceText = new[] { "Time", "Boom", "Freeze", "Step" }.Select(n => Label(n + "Price", store)).ToArray();
-        sc.buyCoinPanel = Make("BuyCoinPanel", store);
+        GameObject buyCoinPanel = Make("BuyCoinPanel", store);
         string[] packs = { "coins_100", "coins_500", "coins_1200" };
         sc.addCoinText = packs.Select((p, i) =>
         {
-            Button("CoinPack" + i, sc.buyCoinPanel, () => purchase.OnPurchaseClicked(p));
-            return Label("CoinPackAmount" + i, sc.buyCoinPanel);
+            Button("CoinPack" + i, buyCoinPanel, () => purchase.OnPurchaseClicked(p));
+            return Label("CoinPackAmount" + i, buyCoinPanel);
         }).ToArray();
         sc.colorPanel = Make("ColorPanel", store);
         sc.themeColors = new[] { "Arcade", "Strategy", "Time" }.Select(n => Panel("ThemeHeader" + n, sc.colorPanel, false)).ToArray();

@@ -78,12 +78,16 @@ public class MenuControl : MonoBehaviour {
 	}
 
 	void SetMusicButton () {
-		// The music toggle starts on, and the BGM switch is flipped only to match a saved off
-		// state.
+		// The toggles start on, and the BGM and sound switches are flipped only to match a saved
+		// off state.
 		if (!data.music) {
 			musicToggle.isOn = false;
 			BGM bgm = GameObject.FindGameObjectWithTag("BGM").GetComponent<BGM>();
 			bgm.Switch();
+		}
+		if (!data.sound) {
+			soundToggle.isOn = false;
+			audioPlay.Switch();
 		}
 	}
 

@@ -562,6 +562,11 @@ public class SceneControl : MonoBehaviour {
 				buySkillButtons[i].interactable = true;
 			}
 		}
+		// The theme buy buttons follow the same coin total.
+		foreach(ThemeColor theme in colorPanel.GetComponentsInChildren<ThemeColor>())
+		{
+			theme.InitialBuyButton();
+		}
 	}
 
 	/*分數與時間控制*/

@@ -46,8 +46,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static readonly List<string> messages = new List<string>();
-        public static void Log(object message) => messages.Add(message?.ToString());
+        public static void Log(object message) => System.Diagnostics.Debug.WriteLine(message);
     }
 
     public static class Random

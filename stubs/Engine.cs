@@ -242,14 +242,15 @@ namespace UnityEngine
             !co.done && !co.atEndOfFrame && co.frame < frameCount && Time.time >= co.until - 1e-4f
             && (co.waitingOn == null || co.waitingOn.done);
 
-        /// <summary>Runs an action on the next frame (the ad stand-in ends its ads so).</summary>
+        /// <summary>Runs an action in the next frame after its Starts, where Unity delivers input: the host's
+        /// clicks and app pauses, the ad stand-in's end of an ad. An exception is logged like a message's.</summary>
         public static void Later(Action action) => later.Add(action);
 
         public static void PointerDown(Vector2 screen) { pointer = screen; pointerHeld = pointerPressed = true; }
         public static void PointerMove(Vector2 screen) => pointer = screen;
         public static void PointerUp() { pointerHeld = false; dragged.Clear(); }
         public static void PressKey(KeyCode key) => keysDown.Add(key);
-        public static void ApplicationPause(bool paused) => SendAll("OnApplicationPause", paused);
+        public static void ApplicationPause(bool paused) => Later(() => SendAll("OnApplicationPause", paused));
 
         /// <summary>Runs whole frames for the given seconds of game time.</summary>
         public static void Run(float seconds)
@@ -269,8 +270,12 @@ namespace UnityEngine
                     if (!mb.started && mb.awoken && g.activeInHierarchy) { mb.started = true; Send(mb, "Start"); }
             Triggers();
             Pointer();
+            foreach (Action a in later.ToList())
+            {
+                later.Remove(a);
+                try { a(); } catch (Exception e) { Fail(e); }
+            }
             SendAll("Update");
-            foreach (Action a in later.ToList()) { later.Remove(a); a(); }
             foreach (Coroutine co in coroutines.ToList())
                 if (Ready(co)) Step(co);
             foreach (Animator anim in Live().SelectMany(g => g.components.OfType<Animator>()).ToList()) anim.Advance(Time.deltaTime);

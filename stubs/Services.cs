@@ -7,27 +7,19 @@ using UnityEngine;
 
 namespace Together
 {
-    /// <summary>Ads: one is ready after Initialize and PreloadAd; ShowAd plays it and it ends on a later frame with a reward.</summary>
+    /// <summary>Ads: once Initialize and PreloadAd have run, one is always ready; ShowAd plays it and it ends on a later frame with a reward.</summary>
     public static class TGSDK
     {
         static bool ready;
         public static Action<string> AdRewardSuccessCallback;
         public static Action<string> AdShowFailedCallback;
-        /// <summary>What the game told the SDK, in order.</summary>
-        public static readonly List<string> calls = new List<string>();
 
-        public static void Initialize(string appId) { ready = false; calls.Add("Initialize " + appId); }
+        public static void Initialize(string appId) => ready = false;
         public static void PreloadAd() => ready = true;
         public static bool CouldShowAd(string scene) => ready;
-        public static void ShowAdScene(string scene) => calls.Add("ShowAdScene " + scene);
-        public static void ReportAdRejected(string scene) => calls.Add("ReportAdRejected " + scene);
-
-        public static void ShowAd(string scene)
-        {
-            ready = false;
-            calls.Add("ShowAd " + scene);
-            Engine.Later(() => AdRewardSuccessCallback?.Invoke(scene));
-        }
+        public static void ShowAdScene(string scene) { }
+        public static void ReportAdRejected(string scene) { }
+        public static void ShowAd(string scene) => Engine.Later(() => AdRewardSuccessCallback?.Invoke(scene));
     }
 }
 
@@ -58,15 +50,9 @@ namespace UnityEngine.Purchasing
     public enum PurchaseFailureReason { PaymentDeclined }
     public enum PurchaseProcessingResult { Complete, Pending }
 
-    public class Product
-    {
-        public string id;
-    }
+    public class Product { }
 
-    public class PurchaseEventArgs
-    {
-        public Product purchasedProduct;
-    }
+    public class PurchaseEventArgs { }
 
     public interface IExtensionProvider { }
 
@@ -93,12 +79,9 @@ namespace UnityEngine.Purchasing
         public static ConfigurationBuilder Instance(StandardPurchasingModule module) => new ConfigurationBuilder();
     }
 
-    /// <summary>Billing: initialization succeeds; every purchase answers unpaid unless a test itself marks its product paid.</summary>
+    /// <summary>Billing: initialization succeeds; every purchase answers unpaid.</summary>
     public static class UnityPurchasing
     {
-        /// <summary>Products a test has marked paid; empty otherwise.</summary>
-        public static readonly HashSet<string> paidForTest = new HashSet<string>();
-
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder) =>
             listener.OnInitialized(new Store { listener = listener }, null);
 
@@ -106,12 +89,8 @@ namespace UnityEngine.Purchasing
         {
             internal IStoreListener listener;
 
-            public void InitiatePurchase(string productId)
-            {
-                var product = new Product { id = productId };
-                if (paidForTest.Contains(productId)) listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
-                else listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-            }
+            public void InitiatePurchase(string productId) =>
+                listener.OnPurchaseFailed(new Product(), PurchaseFailureReason.PaymentDeclined);
         }
     }
 }

@@ -77,10 +77,10 @@ public class EndTests
     [Fact]
     public void J20_ContinueForCoinsAfterTwoBoards()
     {
-        var host = Ended(2, ("Coin", 80));
+        var host = Ended(2, ("Coin", 50));
         Assert.Equal("ContinueMenuEnter", Play.State(1));
         host.Execute("tap ContinueCoinButton");
-        Assert.Equal(30, PlayerPrefs.GetInt("Coin"));
+        Assert.Equal(0, PlayerPrefs.GetInt("Coin"));
         host.Execute("wait 4");
         Assert.False(Play.Scene.finish);
         Assert.True(Play.Scene.currentTime > 25);
@@ -93,9 +93,12 @@ public class EndTests
     {
         var host = Ended(2);
         Assert.False(Play.Shown("ContinueCoinPanel"));
+        Assert.Contains("No button or toggle SkipLevelButton is shown", host.Execute("tap SkipLevelButton"));
         host.Execute("tap ContinueAdButton");
         host.Execute("wait 4");
         Assert.False(Play.Scene.finish);
+        host.Execute("wait 45");
+        Assert.Contains("No button or toggle AddTimeButton is shown", host.Execute("tap AddTimeButton"));
         Ended(2);
         host.Execute("tap ContinueCloseButton");
         host.Execute("wait 2");
@@ -135,21 +138,21 @@ public class EndTests
     [Fact]
     public void J22_StoreSellsSkillsAndThemesForCoins()
     {
-        var host = Ended(1, ("Coin", 190));
+        var host = Ended(1, ("Coin", 210));
         host.Execute("tap StoreButton");
         host.Execute("tap BuyTimeButton");
         Assert.Equal(4, PlayerPrefs.GetInt("SkillNum_Time"));
-        Assert.Equal(160, PlayerPrefs.GetInt("Coin"));
-        Assert.Equal("160", Play.Text("StoreCoin"));
+        Assert.Equal(180, PlayerPrefs.GetInt("Coin"));
+        Assert.Equal("180", Play.Text("StoreCoin"));
+        Assert.False(GameObject.Find("ThemeOceanButton").GetComponent<Button>().interactable);
         host.Execute("tap ThemeTab");
         host.Execute("tap ThemeCandyButton");
-        Assert.Equal(60, PlayerPrefs.GetInt("Coin"));
+        Assert.Equal(80, PlayerPrefs.GetInt("Coin"));
         Assert.Equal(1, PlayerPrefs.GetInt("Theme_ThemeCandy"));
         Assert.Equal((Color)new Color32(255, 89, 94, 255), Play.Controller.GetComponent<ColorControl>().red);
         Assert.Equal((Color)new Color32(255, 89, 94, 255), Play.Board.Blocks[0].GetComponent<BlockInfo>().blockColor);
-        Assert.False(GameObject.Find("ThemeOceanButton").GetComponent<Button>().interactable);
         host.Execute("tap BuyStepButton");
-        Assert.Equal(0, PlayerPrefs.GetInt("Coin"));
+        Assert.Equal(20, PlayerPrefs.GetInt("Coin"));
         Assert.All(Play.Scene.buySkillButtons, b => Assert.False(b.interactable));
     }
 
@@ -159,12 +162,17 @@ public class EndTests
         var host = Play.Round();
         Play.Replace<CoinBlockInfo>(host, 8, Play.Board.coinBalls[2]);
         host.Execute("swipe 8 down");
+        Play.Scene.GoNextLevel();
+        Play.Ready(host);
+        host.Execute("wait 45");
+        host.Execute("tap ContinueAdButton");
         host.Execute("wait 45");
         Assert.Equal(1, PlayerPrefs.GetInt("Coin"));
         host.Execute("tap DoubleCoinButton");
         Assert.Equal(2, PlayerPrefs.GetInt("Coin"));
         Assert.Equal("+1!", Play.Text("DoubleCoinAdded"));
         Assert.False(Play.Shown("DoubleCoinAd"));
+        TGSDK.Initialize("no ad loaded yet");
         Play.Scene.AdsDoubleCoin();
         Assert.True(Play.Shown("AdsError"));
         Assert.Equal(2, PlayerPrefs.GetInt("Coin"));

@@ -101,6 +101,11 @@ public class MenuTests
         Assert.True(bgm.audioSource.isPlaying);
         Assert.All(Play.Audio.GetComponentsInChildren<AudioSource>(), a => Assert.False(a.mute));
         Assert.True(Play.Data.music && Play.Data.sound);
+        host.Execute("tap SoundToggle");
+        host.Execute("tap ExitButton");
+        host.Execute("wait 1.2");
+        Assert.Contains("MusicToggle (on), SoundToggle (off)", host.Execute("tap SettingButton"));
+        Assert.All(Play.Audio.GetComponentsInChildren<AudioSource>(), a => Assert.True(a.mute));
     }
 
     [Fact]

@@ -133,21 +133,6 @@ public class RuleTests
     }
 
     [Fact]
-    public void Continue_OfferedOnceAfterTwoBoards()
-    {
-        var host = Play.Round(prefs: ("Coin", 50));
-        Play.Scene.GoNextLevel();
-        Play.Ready(host);
-        Engine.Run(45);
-        Assert.True(Play.Shown("ContinueCoinPanel"));
-        host.Execute("tap ContinueCoinButton");
-        Engine.Run(4);
-        Assert.Equal(0, PlayerPrefs.GetInt("Coin"));
-        Engine.Run(45);
-        Assert.Equal("FinishMenuEnter", Play.State(0));
-    }
-
-    [Fact]
     public void Unlocks_StrategyNoticeBeforeTimeAndOnlyArcadeUnlocksTime()
     {
         var host = Play.Open("Menu", prefs: new[] { ("Coin", 99), ("Level_Strategy", 2), ("Level_Time", 2) });

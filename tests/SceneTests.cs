@@ -107,5 +107,16 @@ public class SceneTests
         Play.Ready(host);
         Assert.Equal(3, Play.Board.level);
         Assert.Equal(12, host.balls.Count);
+
+        // A second skip while the next board fills clears what stands; the rest of the fill is played.
+        host.Execute("tap SkipLevelButton");
+        host.Execute("wait 0.5");
+        Assert.InRange(host.balls.Count, 1, 11);
+        host.Execute("tap SkipLevelButton");
+        Play.Ready(host);
+        Assert.InRange(host.balls.Count, 1, 11);
+        host.Execute("tap SkipLevelButton");
+        Play.Ready(host);
+        Assert.Equal(5, Play.Board.level);
     }
 }
