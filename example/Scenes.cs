@@ -76,7 +76,7 @@ public static class Scenes
     static Animator Canvas(params string[][] layers)
     {
         GameObject g = Make("Canvas");
-        Add<CanvasScaler>(g, s => s.matchWidthOrHeight = 0.5f);
+        Add<CanvasScaler>(g);
         Add<CameraSize>(g);
         return Add<Animator>(g, a => a.layers = layers);
     }
