@@ -146,7 +146,7 @@ public class Host
         {
             string state = canvas.layers[layer].FirstOrDefault(n => canvas.GetCurrentAnimatorStateInfo(layer).IsName(n));
             bool closed = canvas.GetFloat("Speed_" + state) < 0 || canvas.GetFloat(state?.Replace("Enter", "") + "Speed") < 0;
-            if (state != null && !closed && !state.EndsWith("Exit")) yield return state;
+            if (state != null && !closed && panelStates.ContainsValue(state)) yield return state;
         }
         Animator camera = Camera.main?.GetComponent<Animator>();
         if (camera != null && camera.GetCurrentAnimatorStateInfo(0).IsName("CameraExit")) yield return "camera away";

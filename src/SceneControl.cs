@@ -1224,12 +1224,6 @@ public class SceneControl : MonoBehaviour {
 			purchaseErrorText.gameObject.SetActive(false);
 			canvasAnim.SetTrigger("AfterDoubleCoin");
 			SetAddSkillButton();
-			// Theme buy buttons are refreshed because the coin total changed.
-			ThemeColor[] themes = colorPanel.GetComponentsInChildren<ThemeColor>();
-			foreach(ThemeColor theme in themes)
-			{
-				theme.InitialBuyButton();
-			}
 		}
 	}
 

@@ -99,7 +99,7 @@ namespace UnityEngine
     public class LineRenderer : Behaviour
     {
         public Color startColor, endColor;
-        public Vector3[] points = new Vector3[0];
+        Vector3[] points = new Vector3[0];
         public int positionCount { get => points.Length; set => Array.Resize(ref points, value); }
         public void SetPosition(int index, Vector3 p) => points[index] = p;
     }
