@@ -396,7 +396,7 @@ public static class Scenes
             Button("BuyFreezeButton", store, sc.AddFreezeStock), Button("BuyStepButton", store, sc.AddStepStock) };
         sc.skillPriceText = new[] { "Time", "Boom", "Freeze", "Step" }.Select(n => Label(n + "Price", store)).ToArray();
         GameObject buyCoinPanel = Make("BuyCoinPanel", store);
-        string[] packs = { "coins_100", "coins_500", "coins_1200" };
+        string[] packs = purchase.productIds = new[] { "coins_100", "coins_500", "coins_1200" };
         sc.addCoinText = packs.Select((p, i) =>
         {
             Button("CoinPack" + i, buyCoinPanel, () => purchase.OnPurchaseClicked(p));

@@ -9,6 +9,10 @@ public class PurchaseManager : MonoBehaviour, IStoreListener {
 	/// succeeds.
 	/// </summary>
 	public static bool canPurchase;
+	/// <summary>
+	/// The store's product id of each coin pack, in the order of SceneControl.addCoinNum.
+	/// </summary>
+	public string[] productIds;
 
 	void Start () {
 		StandardPurchasingModule module = StandardPurchasingModule.Instance();
@@ -28,6 +32,8 @@ public class PurchaseManager : MonoBehaviour, IStoreListener {
 
 	public PurchaseProcessingResult ProcessPurchase (PurchaseEventArgs e) {
 		// Every purchase is reported complete right away, so the store will not redeliver it.
+		SceneControl sceneControl = GameObject.FindGameObjectWithTag("GameController").GetComponent<SceneControl>();
+		sceneControl.OnPurchaseComplete(sceneControl.addCoinNum[System.Array.IndexOf(productIds, e.purchasedProduct.definition.id)]);
 		return PurchaseProcessingResult.Complete;
 	}
 

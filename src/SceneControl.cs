@@ -549,7 +549,7 @@ public class SceneControl : MonoBehaviour {
 		}
 	}
 
-	void SetAddSkillButton()
+	public void SetAddSkillButton()
 	{
 		for(int i=0;i<buySkillButtons.Length;i++)
 		{

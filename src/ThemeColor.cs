@@ -38,9 +38,7 @@ public class ThemeColor : MonoBehaviour {
 			PlayerPrefs.SetInt("Coin", PlayerPrefs.GetInt("Coin") - price);
 			PlayerPrefs.SetInt("Theme_" + name, 1);
 			sceneControl.SetTotalCoin();
-			foreach (ThemeColor theme in transform.parent.GetComponentsInChildren<ThemeColor>()) {
-				theme.InitialBuyButton();
-			}
+			sceneControl.SetAddSkillButton();
 		}
 		colorControl.ThemeColor(colors);
 	}

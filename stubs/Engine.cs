@@ -35,7 +35,7 @@ namespace UnityEngine
             touching.Clear(); dragged.Clear(); keysDown.Clear(); errors.Clear();
             pendingScene = activeScene = null; pointerHeld = pointerPressed = false; frameCount = 0;
             Time.time = Time.deltaTime = 0; Application.targetFrameRate = -1; Application.quit = false;
-            Application.openedURL = null;
+            Application.openedURL = null; Purchasing.UnityPurchasing.paidForTest = false;
             Resources.cache.Clear();
             PlayerPrefs.Open(prefsFile);
         }

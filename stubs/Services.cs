@@ -50,9 +50,20 @@ namespace UnityEngine.Purchasing
     public enum PurchaseFailureReason { PaymentDeclined }
     public enum PurchaseProcessingResult { Complete, Pending }
 
-    public class Product { }
+    public class Product
+    {
+        public ProductDefinition definition;
+    }
 
-    public class PurchaseEventArgs { }
+    public class ProductDefinition
+    {
+        public string id;
+    }
+
+    public class PurchaseEventArgs
+    {
+        public Product purchasedProduct;
+    }
 
     public interface IExtensionProvider { }
 
@@ -79,9 +90,12 @@ namespace UnityEngine.Purchasing
         public static ConfigurationBuilder Instance(StandardPurchasingModule module) => new ConfigurationBuilder();
     }
 
-    /// <summary>Billing: initialization succeeds; every purchase answers unpaid.</summary>
+    /// <summary>Billing: initialization succeeds; every purchase answers unpaid unless a test's own call marked it paid.</summary>
     public static class UnityPurchasing
     {
+        /// <summary>Set only by a test; Engine.Reset clears it.</summary>
+        public static bool paidForTest;
+
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder) =>
             listener.OnInitialized(new Store { listener = listener }, null);
 
@@ -89,8 +103,12 @@ namespace UnityEngine.Purchasing
         {
             internal IStoreListener listener;
 
-            public void InitiatePurchase(string productId) =>
-                listener.OnPurchaseFailed(new Product(), PurchaseFailureReason.PaymentDeclined);
+            public void InitiatePurchase(string productId)
+            {
+                var product = new Product { definition = new ProductDefinition { id = productId } };
+                if (paidForTest) listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
+                else listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+            }
         }
     }
 }

@@ -138,22 +138,22 @@ public class EndTests
     [Fact]
     public void J22_StoreSellsSkillsAndThemesForCoins()
     {
-        var host = Ended(1, ("Coin", 210));
+        var host = Ended(1, ("Coin", 130));
         host.Execute("tap StoreButton");
         host.Execute("tap BuyTimeButton");
         Assert.Equal(4, PlayerPrefs.GetInt("SkillNum_Time"));
-        Assert.Equal(180, PlayerPrefs.GetInt("Coin"));
-        Assert.Equal("180", Play.Text("StoreCoin"));
+        Assert.Equal(100, PlayerPrefs.GetInt("Coin"));
+        Assert.Equal("100", Play.Text("StoreCoin"));
         Assert.False(GameObject.Find("ThemeOceanButton").GetComponent<Button>().interactable);
         host.Execute("tap ThemeTab");
         host.Execute("tap ThemeCandyButton");
-        Assert.Equal(80, PlayerPrefs.GetInt("Coin"));
+        Assert.Equal(0, PlayerPrefs.GetInt("Coin"));
         Assert.Equal(1, PlayerPrefs.GetInt("Theme_ThemeCandy"));
         Assert.Equal((Color)new Color32(255, 89, 94, 255), Play.Controller.GetComponent<ColorControl>().red);
         Assert.Equal((Color)new Color32(255, 89, 94, 255), Play.Board.Blocks[0].GetComponent<BlockInfo>().blockColor);
-        host.Execute("tap BuyStepButton");
-        Assert.Equal(20, PlayerPrefs.GetInt("Coin"));
-        Assert.All(Play.Scene.buySkillButtons, b => Assert.False(b.interactable));
+        host.Execute("tap SkillTab");
+        Assert.Contains("BuyTimeButton is disabled", host.Execute("tap BuyTimeButton"));
+        Assert.Equal(0, PlayerPrefs.GetInt("Coin"));
     }
 
     [Fact]
@@ -179,7 +179,7 @@ public class EndTests
     }
 
     [Fact]
-    public void J24_CoinPackPurchaseIsUnpaid()
+    public void J24_CoinPackPurchaseIsUnpaidUnlessMarkedPaid()
     {
         var host = Ended(1, ("Coin", 5));
         host.Execute("tap StoreButton");
@@ -188,5 +188,14 @@ public class EndTests
         Assert.True(Play.Shown("PurchaseError"));
         Assert.Equal("AfterDoubleCoin", Play.State(4));
         Assert.Equal(5, PlayerPrefs.GetInt("Coin"));
+        host.Execute("tap StoreButton");
+        host.Execute("tap CoinTab");
+        UnityPurchasing.paidForTest = true;
+        host.Execute("tap CoinPack1");
+        Assert.Equal(505, PlayerPrefs.GetInt("Coin"));
+        Assert.Equal("+500!", Play.Text("DoubleCoinAdded"));
+        Assert.Equal("Congratulations!", Play.Text("InfoTitle"));
+        Assert.False(Play.Shown("PurchaseError"));
+        Assert.Equal("ExitStore", Play.State(2));
     }
 }
