@@ -13,7 +13,7 @@ public class BGM : MonoBehaviour {
         // Only the first BGM object is kept across scenes; a second copy from a reloaded scene is
         // destroyed so music does not restart or double up.
         if (GameObject.FindGameObjectsWithTag("BGM").Length > 1) {
-            Destroy(GameObject.FindGameObjectsWithTag("BGM")[1]);
+            Destroy(gameObject);
         } else {
             DontDestroyOnLoad(gameObject);
             PlayMusic();

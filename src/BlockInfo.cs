@@ -398,7 +398,9 @@ public class BlockInfo : MonoBehaviour {
         Vector2 arrowDirection = blockInfo.arrowDirection;
         direction = arrowDirection;
         while(true) {
-            myTransform.Translate(arrowDirection * 2.5f);
+            if(!sceneControl.pause) {
+                myTransform.Translate(arrowDirection * 2.5f);
+            }
             yield return null;
         }
     }

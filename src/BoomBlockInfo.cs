@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Gathers every ball it touches and destroys them when it leaves through a valid edge.
+/// Gathers every ball it touches and destroys them when it leaves; only a valid edge scores them.
 /// </summary>
 public class BoomBlockInfo : BlockInfo {
     public bool colorBoom;
@@ -22,6 +22,9 @@ public class BoomBlockInfo : BlockInfo {
             }
             else {
                 int waitNum = waitBoomList.Count;
+                for(int i = 0; i < waitNum; i++) {
+                    waitBoomList[i].DestroyBlock();
+                }
                 if(sceneControl.levelType == LevelType.Strategy) {
                     sceneControl.SetMoveText(initializeBoard.moves);
                 }

@@ -50,19 +50,25 @@ public class CameraShake : MonoBehaviour
     {
         // Root motion is on only while shaking and switched off again when the shake ends.
         anim.applyRootMotion = true;
+        if (!shakeCamera)
+        {
+            originalPos = camTransform.localPosition;
+        }
         shakeCamera = true;
-        originalPos = camTransform.localPosition;
     }
 
     /// <summary>
-    /// A new call during a shake re-saves originalPos from the already offset position.
+    /// A new call during a shake keeps originalPos from the start of that shake.
     /// </summary>
     public void ShakeCamera(float shakeDuration, float shakeAmount)
     {
         this.shakeDuration = shakeDuration;
         this.shakeAmount = shakeAmount;
         anim.applyRootMotion = true;
+        if (!shakeCamera)
+        {
+            originalPos = camTransform.localPosition;
+        }
         shakeCamera = true;
-        originalPos = camTransform.localPosition;
     }
 }

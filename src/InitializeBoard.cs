@@ -476,7 +476,7 @@ public class InitializeBoard : MonoBehaviour {
 		}
 	
 		// On the player's first board, one bomb is forced in so the bomb tutorial can show.
-		if (level == 2 && PlayerPrefs.GetInt ("FirstEnterGame") == 0) {
+		if (level == 1 && PlayerPrefs.GetInt ("FirstEnterGame") == 0) {
 			boomNum = 1;
 			PlayerPrefs.SetInt ("FirstEnterGame", 1);
 		}

@@ -52,9 +52,11 @@ public class MenuControl : MonoBehaviour {
 
 	void Update () {
 		if (Input.GetKeyDown(KeyCode.Escape)) {
-			// Layer 4 holds the overlay panels; Escape closes the translator, an opened settings
-			// panel or the lock panel, and quits otherwise.
-			if (anim.GetCurrentAnimatorStateInfo(4).IsName("Translator") || ((anim.GetCurrentAnimatorStateInfo(4).IsName("SettingPanel")) && anim.GetFloat("Speed_SettingPanel") == 1) || anim.GetCurrentAnimatorStateInfo(4).IsName("LockPanel") ) {
+			// Layer 4 holds the overlay panels; Escape closes the translator or an opened settings
+			// panel or lock panel, and quits otherwise.
+			if (anim.GetCurrentAnimatorStateInfo(4).IsName("LockPanel") && anim.GetFloat("Speed_LockPanel") == 1) {
+				LockPanelReturn();
+			} else if (anim.GetCurrentAnimatorStateInfo(4).IsName("Translator") || ((anim.GetCurrentAnimatorStateInfo(4).IsName("SettingPanel")) && anim.GetFloat("Speed_SettingPanel") == 1)) {
 				SettingPanelReturn();
 			} else {
 				Application.Quit();

@@ -311,8 +311,12 @@ public class SceneControl : MonoBehaviour {
 	//暫停遊戲
 	void OnApplicationPause(bool pause)
 	{
-		// Unity calls this on both pause and resume, and each call toggles the pause menu.
-		TopBar();
+		// Unity calls this on both pause and resume; only going to the background opens the pause
+		// menu, and it stays open on resume.
+		if(pause && !canvasAnim.GetCurrentAnimatorStateInfo(0).IsName("PauseMenuEnter"))
+		{
+			TopBar();
+		}
 	}
 	//設定關卡模式
 	void LevelInil() {

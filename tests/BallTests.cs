@@ -24,13 +24,15 @@ public class BallTests
     {
         var host = Play.Round();
         Play.Replace<BoomBlockInfo>(host, 5, Play.Board.colorBoom[0]);
+        int score = Play.Scene.score;
         host.Execute("swipe 5 down");
-        Assert.Equal(8, host.balls.Count);
-        Assert.Equal(0, Play.Record.destroy);
+        // At another colour's edge the bomb goes as wrong, and the ball it gathered goes unscored.
+        Assert.Equal(7, host.balls.Count);
+        Assert.Equal(score, Play.Scene.score);
         Play.Replace<BoomBlockInfo>(host, 7, Play.Board.colorBoom[0]);
         host.Execute("swipe 7 up");
-        Assert.Equal(6, host.balls.Count);
-        Assert.Equal(2, Play.Record.destroy);
+        Assert.Equal(4, host.balls.Count);
+        Assert.Equal(4, Play.Record.destroy);
     }
 
     [Fact]
@@ -54,11 +56,14 @@ public class BallTests
     public void J12_ArrowTurnsTheBall()
     {
         var host = Play.Round();
-        Play.Replace<ArrowBlockInfo>(host, 5, Play.Board.arrowBalls[3]);
+        ArrowBlockInfo arrow = Play.Replace<ArrowBlockInfo>(host, 5, Play.Board.arrowBalls[3]);
         Assert.Contains("arrow right", host.Show());
         Play.Replace<BlockInfo>(host, 6, Play.Board.Blocks[1]);
         Play.Replace<BlockInfo>(host, 8, Play.Board.Blocks[1]);
-        host.Execute("swipe 8 up");
+        // The app goes to the background as the turned ball sets off: it waits, and goes on once play resumes.
+        Play.SwipeAndWatch(host, 8, Vector2.up, () => { if (arrow == null && !Play.Scene.pause) Engine.ApplicationPause(true); return true; });
+        host.Execute("back");
+        host.Execute("wait 1");
         Assert.Equal(6, host.balls.Count);
         Assert.Equal(3, Play.Record.destroy);
         Assert.Equal(3, Play.Scene.highestCombo);

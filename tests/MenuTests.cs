@@ -58,7 +58,11 @@ public class MenuTests
     [Fact]
     public void J4_PanelsOpenAndCloseBackQuitsAndLinksOpen()
     {
-        var host = Play.Open("Menu");
+        var host = Play.Open("Menu", prefs: ("Level_Strategy", 2));
+        Engine.Frame();
+        host.Execute("back");
+        Assert.DoesNotContain("LockPanel", host.Show());
+        Assert.Equal(1, PlayerPrefs.GetInt("Level_Strategy"));
         host.Execute("tap SettingButton");
         Assert.Contains("panels: SettingPanel", host.Show());
         host.Execute("back");

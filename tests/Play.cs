@@ -74,6 +74,20 @@ public static class Play
 
     public static string Swipe(Host host, (int ball, string way) shot) => host.Execute($"swipe {shot.ball} {shot.way}");
 
+    /// <summary>Swipes ball n by hand and tells whether the check held on some frame in the next second.</summary>
+    public static bool SwipeAndWatch(Host host, int n, Vector2 way, System.Func<bool> check)
+    {
+        Vector2 at = Camera.main.WorldToScreenPoint(host.balls[n - 1].transform.position);
+        Engine.PointerDown(at);
+        Engine.Frame();
+        Engine.PointerMove(at + way * 160);
+        bool seen = false;
+        for (int i = 0; i < 60; i++, Engine.Frame()) seen |= check();
+        Engine.PointerUp();
+        host.Show();
+        return seen;
+    }
+
     /// <summary>Puts a copy of one of the game's prefabs in place of ball n, as the board itself places balls.</summary>
     public static T Replace<T>(Host host, int n, GameObject prefab) where T : BlockInfo
     {

@@ -58,20 +58,6 @@ public class SceneTests
         Assert.False(Play.Scene.pause);
     }
 
-    /// <summary>Swipes ball n by hand and tells whether the check held on some frame in the next second.</summary>
-    static bool SwipeAndWatch(Host host, int n, Vector2 way, System.Func<bool> check)
-    {
-        Vector2 at = Camera.main.WorldToScreenPoint(host.balls[n - 1].transform.position);
-        Engine.PointerDown(at);
-        Engine.Frame();
-        Engine.PointerMove(at + way * 160);
-        bool seen = false;
-        for (int i = 0; i < 60; i++, Engine.Frame()) seen |= check();
-        Engine.PointerUp();
-        host.Show();
-        return seen;
-    }
-
     [Fact]
     public void J27_ScreenFitZoomShakeAndBackground()
     {
@@ -86,10 +72,10 @@ public class SceneTests
             var cc = Play.Controller.GetComponent<ColorControl>();
             SpriteRenderer bg = GameObject.FindGameObjectWithTag("Background").GetComponent<BackgroundColor>().spriteRenderer;
             var miss = Play.Shot(host, match: false);
-            Assert.True(SwipeAndWatch(host, miss.ball, miss.way == "up" ? Vector2.up : miss.way == "down" ? Vector2.down : miss.way == "left" ? Vector2.left : Vector2.right,
+            Assert.True(Play.SwipeAndWatch(host, miss.ball, miss.way == "up" ? Vector2.up : miss.way == "down" ? Vector2.down : miss.way == "left" ? Vector2.left : Vector2.right,
                 () => Camera.main.orthographicSize < size - 0.5f && Camera.main.GetComponent<CameraShake>().shakeCamera && bg.color == cc.grey));
             Play.Replace<BoomBlockInfo>(host, 1, Play.Board.boomBlock);
-            Assert.True(SwipeAndWatch(host, 1, Vector2.left, () => bg.color == cc.bgGreen));
+            Assert.True(Play.SwipeAndWatch(host, 1, Vector2.left, () => bg.color == cc.bgGreen));
             int last = host.balls.Count;
             foreach (int n in new[] { last - 2, last - 1, last }) Play.Replace<BlockInfo>(host, n, Play.Board.Blocks[3]);
             host.Execute($"swipe {last} left");
@@ -113,6 +99,10 @@ public class SceneTests
         host.Execute("wait 0.5");
         Assert.InRange(host.balls.Count, 1, 11);
         host.Execute("tap SkipLevelButton");
+        // A second hit while the camera shakes: once the shake ends, the camera is back where it stood.
+        host.Execute("tap SkipLevelButton");
+        while (Camera.main.GetComponent<CameraShake>().shakeCamera) Engine.Frame();
+        Assert.Equal(new Vector2(0, 0), (Vector2)Camera.main.transform.position);
         Play.Ready(host);
         Assert.InRange(host.balls.Count, 1, 11);
         host.Execute("tap SkipLevelButton");
