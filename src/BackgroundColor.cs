@@ -34,7 +34,7 @@ public class BackgroundColor : MonoBehaviour {
     /// Snaps to target in a third of a second, then eases back to end over two thirds of a second,
     /// about one second in all.
     /// </summary>
-    public IEnumerator BackgoundFlash(Color target, Color end) {
+    public IEnumerator BackgroundFlash(Color target, Color end) {
         yield return StartCoroutine(TurnColor(target, 1f / 3));
         StartCoroutine(TurnColor(end, 1f / 1.5f));
     }
@@ -61,7 +61,7 @@ public class BackgroundColor : MonoBehaviour {
 
     public void Grey() {
         StopAllCoroutines();
-        StartCoroutine(BackgoundFlash(bgGrey, origin));
+        StartCoroutine(BackgroundFlash(bgGrey, origin));
     }
 
     public void Rainbow() {

@@ -103,7 +103,7 @@ public class BlockInfo : MonoBehaviour {
     /// </summary>
     virtual protected IEnumerator BlockMove(Vector2 direction) {
         moved = true;
-        StartCoroutine(DectectOutEdge());
+        StartCoroutine(DetectOutEdge());
         while(!changeDirection) {
             if(!sceneControl.pause) {
                 myTransform.Translate(direction * 2.5f);
@@ -113,7 +113,7 @@ public class BlockInfo : MonoBehaviour {
         changeDirection = false;
     }
 
-    virtual protected IEnumerator DectectOutEdge() {
+    virtual protected IEnumerator DetectOutEdge() {
         // Bounds are taken once, leaving out a strip buttonHeight pixels high at the top and
         // bottom of the screen.
         Vector2 topRight = Camera.main.ScreenToWorldPoint(
@@ -201,7 +201,7 @@ public class BlockInfo : MonoBehaviour {
         sceneControl.CheckSkill();
         combo.EndCombo();
         SetRecord(false, -1);
-        DectectLiveBlocks();
+        DetectLiveBlocks();
         Destroy(gameObject);
     }
 
@@ -212,12 +212,12 @@ public class BlockInfo : MonoBehaviour {
         destroyLock = true;
         record.destroy++;
         DestroyPrepare();
-        DectectLiveBlocks();
+        DetectLiveBlocks();
         Destroy(gameObject);
     }
 
     /// <summary>
-    /// Used when clearing leftovers in DectectLiveBlocks. Skipping detection keeps that loop from
+    /// Used when clearing leftovers in DetectLiveBlocks. Skipping detection keeps that loop from
     /// re-entering and calling NextLevel again.
     /// </summary>
     public void DestroyBlockNoDetect() {
@@ -236,7 +236,7 @@ public class BlockInfo : MonoBehaviour {
         if(particle != null) {
             Instantiate(particle, myTransform.position, Quaternion.identity);
         }
-        // The clearing loop in DectectLiveBlocks always takes index 0, and only ends because this
+        // The clearing loop in DetectLiveBlocks always takes index 0, and only ends because this
         // removes the ball.
         initializeBoard.liveBlocks.Remove(gameObject);
         SetRecord(false, -1);
@@ -251,7 +251,7 @@ public class BlockInfo : MonoBehaviour {
     /// A level ends only when no normal or boom balls remain. Other balls still live are then
     /// cleared.
     /// </summary>
-    virtual protected void DectectLiveBlocks() {
+    virtual protected void DetectLiveBlocks() {
         if(record.boomBalls != 0 || record.normalBalls != 0) {
             return;
         }
@@ -386,7 +386,7 @@ public class BlockInfo : MonoBehaviour {
     protected void TurnDirection(BlockInfo blockInfo) {
         blockInfo.CreateCircle();
         StopAllCoroutines();
-        StartCoroutine(DectectOutEdge());
+        StartCoroutine(DetectOutEdge());
         StartCoroutine(ChangeDirection((ArrowBlockInfo)blockInfo));
         blockInfo.DestroyBlock();
     }

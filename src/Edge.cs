@@ -36,7 +36,7 @@ public class Edge : MonoBehaviour {
 	}
 
 	//繼續遊戲後邊線重新移動
-	public void ReMoveLine() {
+	public void ResumeLine() {
 		move = true;
 	}
 

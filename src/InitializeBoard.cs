@@ -316,10 +316,10 @@ public class InitializeBoard : MonoBehaviour {
 	/// Places target if (i, j) is one of the chosen cells for this skill. The cell lists hold
 	/// distinct cells, so at most one matches.
 	/// </summary>
-	bool InstantiateSkill(int i, int j, ref int skillNum, ref int currentNum, ref int[,] skillPostion, ref GameObject newBlock, GameObject target){
+	bool InstantiateSkill(int i, int j, ref int skillNum, ref int currentNum, ref int[,] positions, ref GameObject newBlock, GameObject target){
 		bool isSkill = false;
 		for (int count = 0; count < skillNum; count++) {
-			if (i == skillPostion [count, 0] && j == skillPostion [count, 1]) {
+			if (i == positions [count, 0] && j == positions [count, 1]) {
 				isSkill = true;
 				newBlock = (GameObject)Instantiate (target, currentPosition, Quaternion.identity);
 				currentNum--;

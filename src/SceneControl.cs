@@ -137,7 +137,7 @@ public class SceneControl : MonoBehaviour {
 	public float skillHeight;//技能panel高度
 
 	public Transform bgTop;
-	float top, buttom;//背景上方及下方的目標位置
+	float top, bottom;//背景上方及下方的目標位置
 	Vector3 target;//背景目前目標位置
 
 
@@ -212,7 +212,7 @@ public class SceneControl : MonoBehaviour {
 		}
 
 		//模式設置
-		LevelInil();
+		LevelInit();
 	}
 	void Start () {
 		
@@ -245,7 +245,7 @@ public class SceneControl : MonoBehaviour {
 		if(levelType != LevelType.Strategy)
 		{
 			//時間減少
-			StartCoroutine(CaculateTime());
+			StartCoroutine(CalculateTime());
 
 			//背景移動
 			StartCoroutine(BackgroundMove());
@@ -319,7 +319,7 @@ public class SceneControl : MonoBehaviour {
 		}
 	}
 	//設定關卡模式
-	void LevelInil() {
+	void LevelInit() {
 		switch(levelType)
 		{
 		case LevelType.Time:
@@ -358,8 +358,8 @@ public class SceneControl : MonoBehaviour {
 	IEnumerator BackgroundMove()
 	{
 		// The background slides toward target until it reaches the bottom limit. Setting finish
-		// here ends the CaculateTime loop, which then calls GameOver.
-		while(bgTop.position.y>buttom)
+		// here ends the CalculateTime loop, which then calls GameOver.
+		while(bgTop.position.y>bottom)
 		{
 			bgTop.position = Vector3.Lerp(bgTop.position,target,0.2f);
 			yield return new WaitForEndOfFrame();
@@ -389,7 +389,7 @@ public class SceneControl : MonoBehaviour {
 		top = bgTop.position.y;
 		// The bottom limit sits one bar height above the screen bottom; SetBgTarget maps zero time
 		// to this height.
-		buttom = Camera.main.ScreenToWorldPoint(new Vector2(0,buttonHeight)).y +
+		bottom = Camera.main.ScreenToWorldPoint(new Vector2(0,buttonHeight)).y +
 			(bgTop.GetComponent<SpriteRenderer>().bounds.size.y / 2.0f);
 
 		target = new Vector3(bgTop.position.x,top,bgTop.position.z);
@@ -397,7 +397,7 @@ public class SceneControl : MonoBehaviour {
 
 
 	/*時間走遠與背景高度控制*/
-	IEnumerator CaculateTime()
+	IEnumerator CalculateTime()
 	{
 		while(!finish)
 		{
@@ -526,7 +526,7 @@ public class SceneControl : MonoBehaviour {
 		//消除球數
 		finalDestroy.text = record.destroy.ToString();
 		PlayerPrefs.SetInt("TotalEliminate", (PlayerPrefs.GetInt("TotalEliminate") + record.destroy));
-		SocialService.RepostEliminate(PlayerPrefs.GetInt("TotalEliminate"));
+		SocialService.ReportEliminate(PlayerPrefs.GetInt("TotalEliminate"));
 
 		//combo
 		finalCombo.text = highestCombo.ToString();
@@ -609,7 +609,7 @@ public class SceneControl : MonoBehaviour {
 		// Maps remaining time onto the background height. For example, with playTime 30 and
 		// currentTime 15 the target is halfway between bottom and top. Negative time puts it below
 		// the bottom limit, which ends BackgroundMove.
-		target.y = buttom + (top-buttom)*(currentTime / playTime);
+		target.y = bottom + (top-bottom)*(currentTime / playTime);
 	}
 
 	public void AddScore()
@@ -816,7 +816,7 @@ public class SceneControl : MonoBehaviour {
 	{
 		storeCoin.text = totalCoin.text = PlayerPrefs.GetInt("Coin").ToString();
 		SocialService.ReportRings(PlayerPrefs.GetInt("Coin"));
-		SocialService.Achivement_Rings(record.addCoin);
+		SocialService.Achievement_Rings(record.addCoin);
 
 		//放大縮小動畫
 		storeCoin.GetComponent<Animator>().SetTrigger("SmallText");
@@ -1030,20 +1030,20 @@ public class SceneControl : MonoBehaviour {
 		canvasAnim.SetTrigger("ContinueMenuEnter");
 		PlayerPrefs.SetInt("Coin",PlayerPrefs.GetInt("Coin") - continueCoinNum);
 		SetCoinText();
-		// Clearing finish lets CaculateTime, restarted in PrepareContinue, run again.
+		// Clearing finish lets CalculateTime, restarted in PrepareContinue, run again.
 		pause = finish = false;
 		StartCoroutine(PrepareContinue());
 	}
 	public void ReportLeaderboard() {
 		SocialService.ReportScore(score, levelType);
 		SocialService.ReportCombo(highestCombo, levelType);
-		SocialService.RepostEliminate(PlayerPrefs.GetInt("TotalEliminate"));
+		SocialService.ReportEliminate(PlayerPrefs.GetInt("TotalEliminate"));
 		SocialService.ReportRings(PlayerPrefs.GetInt("Coin"));
 	}
 	IEnumerator PrepareContinue()
 	{
 		canvasAnim.SetTrigger("PrepareContinue");
-		SocialService.Achivement_Revival(levelType);
+		SocialService.Achievement_Revival(levelType);
 		switch(levelType)
 		{
 		case LevelType.Arcade:
@@ -1053,9 +1053,9 @@ public class SceneControl : MonoBehaviour {
 				currentTime = playTime;
 				yield return new WaitForSeconds(3f);
 				//重新倒數計時
-				StartCoroutine(CaculateTime());
+				StartCoroutine(CalculateTime());
 				StartCoroutine(BackgroundMove());
-				edge.ReMoveLine();
+				edge.ResumeLine();
 			}
 			break;
 		case LevelType.Strategy:
@@ -1065,7 +1065,7 @@ public class SceneControl : MonoBehaviour {
 				initializeBoard.moves = removeSteps;
 				yield return new WaitForSeconds(3f);
 				SetMoveText(initializeBoard.moves);
-				edge.ReMoveLine();
+				edge.ResumeLine();
 				// If the continue starts with no normal balls left, the board moves straight to
 				// the next level.
 				if(record.normalBalls == 0)
@@ -1082,9 +1082,9 @@ public class SceneControl : MonoBehaviour {
 				SetBgTarget();
 				StartCoroutine(BackgroundMove());
 				yield return new WaitForSeconds(3f);
-				StartCoroutine(CaculateTime());
+				StartCoroutine(CalculateTime());
 
-				edge.ReMoveLine();
+				edge.ResumeLine();
 			}
 			break;
 		}

@@ -26,7 +26,7 @@ public static class SocialService {
 		Score(combo, Board("COMBO", levelType));
 	}
 
-	public static void RepostEliminate(int totalEliminate) {
+	public static void ReportEliminate(int totalEliminate) {
 		Score(totalEliminate, "YOUR_LEADERBOARD_ELIMINATE_ID");
 	}
 
@@ -42,11 +42,11 @@ public static class SocialService {
 		Progress("YOUR_ACHIEVEMENT_SCORE_" + levelType.ToString().ToUpper() + "_ID", score);
 	}
 
-	public static void Achivement_Rings(int coins) {
+	public static void Achievement_Rings(int coins) {
 		Progress("YOUR_ACHIEVEMENT_RINGS_ID", coins);
 	}
 
-	public static void Achivement_Revival(LevelType levelType) {
+	public static void Achievement_Revival(LevelType levelType) {
 		Progress("YOUR_ACHIEVEMENT_REVIVAL_" + levelType.ToString().ToUpper() + "_ID", 100);
 	}
 }

@@ -82,7 +82,7 @@ public class TutorialBall : BlockInfo
 
         PlayTutorialMoveUp(false);
 
-        StartCoroutine(DectectOutEdge());
+        StartCoroutine(DetectOutEdge());
         // Moves 2.5 units a frame with no stop of its own; the loop ends only when the ball is
         // destroyed on leaving the area or on a hit.
         while (true)
@@ -92,7 +92,7 @@ public class TutorialBall : BlockInfo
         }
     }
 
-    protected override IEnumerator DectectOutEdge()
+    protected override IEnumerator DetectOutEdge()
     {
         // The play area excludes a bar of barHeight pixels at the top and bottom, so the ball
         // counts as out before it reaches the screen's own edge.
@@ -147,7 +147,7 @@ public class TutorialBall : BlockInfo
     public override void DestroyBlockWrong()
     {
 
-        // Set before DectectLiveBlocks so that a wrong move restarts the level instead of
+        // Set before DetectLiveBlocks so that a wrong move restarts the level instead of
         // advancing it, even when no normal balls remain.
         restart = true;
 
@@ -158,7 +158,7 @@ public class TutorialBall : BlockInfo
             Instantiate(particle, myTransform.position, Quaternion.identity);
         }
         SetRecord(false, -1);
-        DectectLiveBlocks();
+        DetectLiveBlocks();
         Destroy(gameObject);
         // Called after Destroy, which only takes effect at the end of the frame, so this method
         // still finishes.
@@ -176,7 +176,7 @@ public class TutorialBall : BlockInfo
         SetRecord(false, -1);
     }
 
-    protected override void DectectLiveBlocks()
+    protected override void DetectLiveBlocks()
     {
         if (record.normalBalls == 0 && !restart)
         {
