@@ -331,8 +331,7 @@ public class BlockInfo : MonoBehaviour {
                 // ball back. Index 1 maps to 0 and any other index maps to 1.
                 if(!blackholeEnter) {
                     blackholeEnter = true;
-                    int index = blackholeInfo.index;
-                    int targetIndex = (index == 1) ? 0 : 1;
+                    int targetIndex = (blackholeInfo.index == 1) ? 0 : 1;
                     myTransform.position = record.blackholeList[targetIndex].gameObject.transform.position;
                 }
             }

@@ -21,8 +21,7 @@ public class BoomBlockInfo : BlockInfo {
                 StartCoroutine(WaitBoom());
             }
             else {
-                int waitNum = waitBoomList.Count;
-                for(int i = 0; i < waitNum; i++) {
+                for(int i = 0; i < waitBoomList.Count; i++) {
                     waitBoomList[i].DestroyBlock();
                 }
                 if(sceneControl.levelType == LevelType.Strategy) {
@@ -58,8 +57,7 @@ public class BoomBlockInfo : BlockInfo {
         // destroyed.
         yield return new WaitForSeconds(0.3f);
         BlockInfo[] blocks = waitBoomList.ToArray();
-        int length = blocks.Length;
-        for(int i = 0; i < length; i++) {
+        for(int i = 0; i < blocks.Length; i++) {
             blocks[i].DestroyBlock();
         }
         DestroyBlock();
@@ -84,8 +82,7 @@ public class BoomBlockInfo : BlockInfo {
                 audioPlay.PlayBlackhole();
                 if(!blackholeEnter) {
                     blackholeEnter = true;
-                    int index = blackholeInfo.index;
-                    int targetIndex = (index == 1) ? 0 : 1;
+                    int targetIndex = (blackholeInfo.index == 1) ? 0 : 1;
                     myTransform.position = record.blackholeList[targetIndex].gameObject.transform.position;
                 }
             }

@@ -153,15 +153,14 @@ public class InitializeBoard : MonoBehaviour {
 		skillPosition = new List<int[]> ();
 		for (int i = 0; i < boardSizeRow; i++) {
 			for (int j = 0; j < boardSizeCol; j++) {
-				int[] temp = {i, j};
-				skillPosition.Add (temp);
+				skillPosition.Add (new int[] {i, j});
 			}
 		}
 	}
 
 	private IEnumerator Congratulations(){
 		audioPlay.PlayNext ();
-		GameObject newObject = (GameObject)Instantiate (nextLevelParticles, Camera.main.ScreenToWorldPoint (new Vector2 (Screen.width / 2f, Screen.height)), nextLevelParticles.transform.rotation);
+		GameObject newObject = Instantiate (nextLevelParticles, Camera.main.ScreenToWorldPoint (new Vector2 (Screen.width / 2f, Screen.height)), nextLevelParticles.transform.rotation);
 		planeLeft.transform.position = Camera.main.ScreenToWorldPoint (new Vector2 (0, Screen.height/2));
 		planeRight.transform.position = Camera.main.ScreenToWorldPoint (new Vector2 (Screen.width, Screen.height / 2));
 	
@@ -181,8 +180,7 @@ public class InitializeBoard : MonoBehaviour {
 		// Centres the board on screen and returns the centre of its top-left ball, half a ball in
 		// from each edge.
 		Vector2 tempStart = new Vector2 ((Screen.width - tempWidth) * 0.5f + offset * 0.5f, (Screen.height - tempHeight) * 0.5f + tempHeight - offset * 0.5f);
-		Vector2 start = (Vector2)Camera.main.ScreenToWorldPoint (tempStart);
-		return start;
+		return Camera.main.ScreenToWorldPoint (tempStart);
 	}
 
 	private IEnumerator CreateBlock(){
@@ -247,15 +245,15 @@ public class InitializeBoard : MonoBehaviour {
 					int num = Random.Range (0, (int)(1 / coinRate));
 					if (num == 1) {
 						if (level - 1 <= 3) {
-							newBlock = (GameObject)Instantiate (coinBallsList [Random.Range (0, coinBallsList.Count)], currentPosition, Quaternion.identity);
+							newBlock = Instantiate (coinBallsList [Random.Range (0, coinBallsList.Count)], currentPosition, Quaternion.identity);
 						} else {
-							newBlock = (GameObject)Instantiate (coinBalls [Random.Range (0, coinBalls.Length)], currentPosition, Quaternion.identity);
+							newBlock = Instantiate (coinBalls [Random.Range (0, coinBalls.Length)], currentPosition, Quaternion.identity);
 						}
 					} else {
 						if (level - 1 <= 3) {
-							newBlock = (GameObject)Instantiate (blocksList [Random.Range (0, blocksList.Count)], currentPosition, Quaternion.identity);
+							newBlock = Instantiate (blocksList [Random.Range (0, blocksList.Count)], currentPosition, Quaternion.identity);
 						} else {
-							newBlock = (GameObject)Instantiate (Blocks [Random.Range (0, Blocks.Count)], currentPosition, Quaternion.identity);
+							newBlock = Instantiate (Blocks [Random.Range (0, Blocks.Count)], currentPosition, Quaternion.identity);
 						}
 
 					}
@@ -321,7 +319,7 @@ public class InitializeBoard : MonoBehaviour {
 		for (int count = 0; count < skillNum; count++) {
 			if (i == positions [count, 0] && j == positions [count, 1]) {
 				isSkill = true;
-				newBlock = (GameObject)Instantiate (target, currentPosition, Quaternion.identity);
+				newBlock = Instantiate (target, currentPosition, Quaternion.identity);
 				currentNum--;
 			}
 		}
@@ -387,7 +385,7 @@ public class InitializeBoard : MonoBehaviour {
 		PlayerPrefs.SetInt("SkillNum_Boom",PlayerPrefs.GetInt("SkillNum_Boom") - 1);
 		GameObject rndBlock = record.normalBallsList [Random.Range (0, record.normalBallsList.Count)];
 		Vector3 pos = rndBlock.transform.position;
-		var block = (GameObject)Instantiate (boomBlock, pos, rndBlock.transform.rotation);
+		var block = Instantiate (boomBlock, pos, rndBlock.transform.rotation);
 		liveBlocks.Add (block);
 		SetBlockPosition (block);	
 		sceneControl.addBoomNum--;
@@ -411,7 +409,7 @@ public class InitializeBoard : MonoBehaviour {
 			FreezeBlockInfo info = tmpArray [i].GetComponent<FreezeBlockInfo> ();
 			info.DestroyBlock ();
 			sceneControl.DecreaseScore (1);
-			var block = (GameObject)Instantiate (Blocks [Random.Range (0, Blocks.Count)], pos, tmpArray [i].transform.rotation);
+			var block = Instantiate (Blocks [Random.Range (0, Blocks.Count)], pos, tmpArray [i].transform.rotation);
 			liveBlocks.Add (block);
 			SetBlockPosition (block);
 		}

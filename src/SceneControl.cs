@@ -750,8 +750,7 @@ public class SceneControl : MonoBehaviour {
 	//技能庫存顯示
 	void SetStockNum(string type,ref Text stockText)
 	{
-		int num = PlayerPrefs.GetInt("SkillNum_"+type);
-		stockText.text = num.ToString();
+		stockText.text = PlayerPrefs.GetInt("SkillNum_"+type).ToString();
 	}
 	void InitialSkillNum(string type,ref int skillNum)
 	{

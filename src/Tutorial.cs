@@ -35,7 +35,7 @@ public class Tutorial : MonoBehaviour {
 		yield return null;
 		balls.Clear();
 		foreach (Vector2 cell in boards[level]) {
-			GameObject newBall = (GameObject)Instantiate(ball, cell * ballInterval, Quaternion.identity);
+			GameObject newBall = Instantiate(ball, cell * ballInterval, Quaternion.identity);
 			balls.Add(newBall.GetComponent<TutorialBall>());
 		}
 		yield return null;
