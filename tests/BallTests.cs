@@ -8,7 +8,7 @@ public class BallTests
     static GameObject Red => Play.Board.Blocks[0];
 
     [Fact]
-    public void J10_PlainBombTakesWhatItTouchesAtAnyEdge()
+    public void PlainBombTakesWhatItTouchesAtAnyEdge()
     {
         var host = Play.Round();
         Play.Replace<BoomBlockInfo>(host, 8, Play.Board.boomBlock);
@@ -20,7 +20,7 @@ public class BallTests
     }
 
     [Fact]
-    public void J10_ColourBombScoresOnlyAtItsOwnColour()
+    public void ColourBombScoresOnlyAtItsOwnColour()
     {
         var host = Play.Round();
         Play.Replace<BoomBlockInfo>(host, 5, Play.Board.colorBoom[0]);
@@ -36,7 +36,7 @@ public class BallTests
     }
 
     [Fact]
-    public void J11_FreezeBallFreezesNeighboursAndBothGoAsWrong()
+    public void FreezeBallFreezesNeighboursAndBothGoAsWrong()
     {
         var host = Play.Round();
         Play.Replace<FreezeBlockInfo>(host, 5, Play.Board.freezeBlock);
@@ -53,7 +53,7 @@ public class BallTests
     }
 
     [Fact]
-    public void J12_ArrowTurnsTheBall()
+    public void ArrowTurnsTheBall()
     {
         var host = Play.Round();
         ArrowBlockInfo arrow = Play.Replace<ArrowBlockInfo>(host, 5, Play.Board.arrowBalls[3]);
@@ -70,7 +70,7 @@ public class BallTests
     }
 
     [Fact]
-    public void J13_BlankIsTakenAsAMatch()
+    public void BlankIsTakenAsAMatch()
     {
         var host = Play.Round();
         Play.Replace<BlankBlockInfo>(host, 5, Play.Board.blankBlock);
@@ -83,7 +83,7 @@ public class BallTests
     }
 
     [Fact]
-    public void J14_CoinBallAddsToSavedCoins()
+    public void CoinBallAddsToSavedCoins()
     {
         var host = Play.Round(prefs: ("Coin", 10));
         Play.Replace<CoinBlockInfo>(host, 8, Play.Board.coinBalls[2]);
@@ -94,7 +94,7 @@ public class BallTests
     }
 
     [Fact]
-    public void J15_BlackholeSendsTheBallOutOfItsPartner()
+    public void BlackholeSendsTheBallOutOfItsPartner()
     {
         var host = Play.Round();
         Play.Replace<BlackholeInfo>(host, 4, Play.Board.blackhole);
@@ -109,7 +109,7 @@ public class BallTests
     }
 
     [Fact]
-    public void J16_TimeBallAddsItsSeconds()
+    public void TimeBallAddsItsSeconds()
     {
         var host = Play.Round(LevelType.Time);
         Engine.Run(5);

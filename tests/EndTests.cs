@@ -18,7 +18,7 @@ public class EndTests
     }
 
     [Fact]
-    public void J18_SkillsUseSavedStockUntilNoneIsLeft()
+    public void SkillsUseSavedStockUntilNoneIsLeft()
     {
         var host = Play.Round(prefs: new[] { ("InitialSkill", 1), ("SkillNum_Time", 1), ("SkillNum_Boom", 1), ("SkillNum_Freeze", 2) });
         Assert.Equal("1", Play.Text("AddTimeNum"));
@@ -42,7 +42,7 @@ public class EndTests
     }
 
     [Fact]
-    public void J18_StepSkillAddsMovesOncePerRound()
+    public void StepSkillAddsMovesOncePerRound()
     {
         var host = Play.Round(LevelType.Strategy);
         host.Execute("tap AddStepButton");
@@ -52,7 +52,7 @@ public class EndTests
     }
 
     [Fact]
-    public void J19_PauseRestartAndExit()
+    public void PauseRestartAndExit()
     {
         var host = Play.Round();
         host.Execute("tap PauseButton");
@@ -75,7 +75,7 @@ public class EndTests
     }
 
     [Fact]
-    public void J20_ContinueForCoinsAfterTwoBoards()
+    public void ContinueForCoinsAfterTwoBoards()
     {
         var host = Ended(2, ("Coin", 50));
         Assert.Equal("ContinueMenuEnter", Play.State(1));
@@ -89,7 +89,7 @@ public class EndTests
     }
 
     [Fact]
-    public void J20_ContinueByAdOrDecline()
+    public void ContinueByAdOrDecline()
     {
         var host = Ended(2);
         Assert.False(Play.Shown("ContinueCoinPanel"));
@@ -108,7 +108,7 @@ public class EndTests
     }
 
     [Fact]
-    public void J21_ResultsShowAndSaveTheRound()
+    public void ResultsShowAndSaveTheRound()
     {
         var host = Play.Round(prefs: ("BestScore_Arcade", 1));
         Play.Swipe(host, Play.Shot(host));
@@ -127,7 +127,7 @@ public class EndTests
     }
 
     [Fact]
-    public void J21_TwoHundredInArcadeUnlocksTime()
+    public void TwoHundredInArcadeUnlocksTime()
     {
         Play.Round();
         Play.Scene.score = 200;
@@ -136,7 +136,7 @@ public class EndTests
     }
 
     [Fact]
-    public void J22_StoreSellsSkillsAndThemesForCoins()
+    public void StoreSellsSkillsAndThemesForCoins()
     {
         var host = Ended(1, ("Coin", 130));
         host.Execute("tap StoreButton");
@@ -157,7 +157,7 @@ public class EndTests
     }
 
     [Fact]
-    public void J23_AdDoublesTheRoundsCoinsOrShowsTheError()
+    public void AdDoublesTheRoundsCoinsOrShowsTheError()
     {
         var host = Play.Round();
         Play.Replace<CoinBlockInfo>(host, 8, Play.Board.coinBalls[2]);
@@ -179,7 +179,7 @@ public class EndTests
     }
 
     [Fact]
-    public void J24_CoinPackPurchaseIsUnpaidUnlessMarkedPaid()
+    public void CoinPackPurchaseIsUnpaidUnlessMarkedPaid()
     {
         var host = Ended(1, ("Coin", 5));
         host.Execute("tap StoreButton");

@@ -6,7 +6,7 @@ using Xunit;
 public class MenuTests
 {
     [Fact]
-    public void J1_SplashOpensMenuAfterDelay()
+    public void SplashOpensMenuAfterDelay()
     {
         var host = new Host(System.IO.Path.GetTempFileName(), 1);
         Engine.Run(2.4f);
@@ -15,7 +15,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J2_MenuStartUnlocksByCoinsAndAnnouncesModes()
+    public void MenuStartUnlocksByCoinsAndAnnouncesModes()
     {
         Play.Open("Menu", prefs: new[] { ("Coin", 120), ("Level_Time", 2) });
         Engine.Frame();
@@ -28,7 +28,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J2_LockedModesShowLocksAndMusicToggleShowsSavedSetting()
+    public void LockedModesShowLocksAndMusicToggleShowsSavedSetting()
     {
         var host = Play.Open("Menu");
         host.Execute("tap SettingButton");
@@ -42,7 +42,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J3_ModeButtonsEnterLevelOrShowHowToUnlock()
+    public void ModeButtonsEnterLevelOrShowHowToUnlock()
     {
         var host = Play.Open("Menu");
         host.Execute("tap TimeButton");
@@ -56,7 +56,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J4_PanelsOpenAndCloseBackQuitsAndLinksOpen()
+    public void PanelsOpenAndCloseBackQuitsAndLinksOpen()
     {
         var host = Play.Open("Menu", prefs: ("Level_Strategy", 2));
         Engine.Frame();
@@ -80,7 +80,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J5_MusicAndSoundStayAsSetAcrossScenes()
+    public void MusicAndSoundStayAsSetAcrossScenes()
     {
         var host = Play.Open("Menu");
         BGM bgm = GameObject.FindGameObjectWithTag("BGM").GetComponent<BGM>();
@@ -113,7 +113,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J6_LockAllFlipsLocksAndReplayStartsTutorial()
+    public void LockAllFlipsLocksAndReplayStartsTutorial()
     {
         var host = Play.Open("Menu");
         host.Execute("tap SettingButton");

@@ -6,7 +6,7 @@ using Xunit;
 public class RoundTests
 {
     [Fact]
-    public void J7_ArcadeScoresAddsTimeMissCostsTimeAndTimeOutShowsResults()
+    public void ArcadeScoresAddsTimeMissCostsTimeAndTimeOutShowsResults()
     {
         var host = Play.Round();
         Assert.Equal(9, host.balls.Count);
@@ -25,7 +25,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void J7_ClearedBoardBuildsNextLargerLevel()
+    public void ClearedBoardBuildsNextLargerLevel()
     {
         var host = Play.Round();
         while (Play.Board.level == 2)
@@ -42,7 +42,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void J8_TimeRoundShowsSecondsAndLevelAndTicks()
+    public void TimeRoundShowsSecondsAndLevelAndTicks()
     {
         var host = Play.Round(LevelType.Time);
         Assert.Equal(25, Play.Board.liveBlocks.Count);
@@ -57,7 +57,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void J9_StrategyMovesRunOutOnWrongMoves()
+    public void StrategyMovesRunOutOnWrongMoves()
     {
         var host = Play.Round(LevelType.Strategy);
         Assert.Equal(36, Play.Board.liveBlocks.Count);
@@ -73,7 +73,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void J17_BallsTakenOnTheWayMakeACombo_WrongMoveEndsIt()
+    public void BallsTakenOnTheWayMakeACombo_WrongMoveEndsIt()
     {
         var host = Play.Round();
         GameObject red = Play.Board.Blocks[0];
@@ -88,7 +88,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void J17_FourOfOneColourClearsThatColour()
+    public void FourOfOneColourClearsThatColour()
     {
         var host = Play.Round(LevelType.Time);
         GameObject red = Play.Board.Blocks[0];

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The rules the jobs rest on.</summary>
+/// <summary>The rules that rounds, balls, the store and the menu rest on.</summary>
 public class RuleTests
 {
     [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 public class SceneTests
 {
     [Fact]
-    public void J25_TutorialGuidesBoardsRestartsOnMissAndReturnsToMenu()
+    public void TutorialGuidesBoardsRestartsOnMissAndReturnsToMenu()
     {
         var host = Play.Open("Menu");
         host.Execute("tap SettingButton");
@@ -27,7 +27,7 @@ public class SceneTests
     }
 
     [Fact]
-    public void J26_FeatureTutorialShowsOnceOverThePausedRound()
+    public void FeatureTutorialShowsOnceOverThePausedRound()
     {
         var host = Play.Open("Level", prefs: ("FirstEnterGame", 1));
         Play.Ready(host);
@@ -48,7 +48,7 @@ public class SceneTests
     }
 
     [Fact]
-    public void J26_BackClosesTheTutorial()
+    public void BackClosesTheTutorial()
     {
         var host = Play.Open("Level", LevelType.Strategy, prefs: ("FirstEnterGame", 1));
         Play.Ready(host);
@@ -59,7 +59,7 @@ public class SceneTests
     }
 
     [Fact]
-    public void J27_ScreenFitZoomShakeAndBackground()
+    public void ScreenFitZoomShakeAndBackground()
     {
         Screen.height = 2340;
         try
@@ -85,7 +85,7 @@ public class SceneTests
     }
 
     [Fact]
-    public void J28_SkipLevelClearsTheBoardAndBuildsTheNext()
+    public void SkipLevelClearsTheBoardAndBuildsTheNext()
     {
         var host = Play.Round();
         host.Execute("tap SkipLevelButton");
