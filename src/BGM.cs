@@ -23,8 +23,8 @@ public class BGM : MonoBehaviour {
 
     void PlayMusic() {
         // The music setting is read from the Data prefab each time, not from a cached field.
-        GameObject gameObject = Resources.Load("Data", typeof(GameObject)) as GameObject;
-        data = gameObject.GetComponent<LoadData>();
+        GameObject dataObject = Resources.Load("Data", typeof(GameObject)) as GameObject;
+        data = dataObject.GetComponent<LoadData>();
 
         if (data.music) {
             audioSource.Play();
@@ -67,8 +67,8 @@ public class BGM : MonoBehaviour {
     }
 
     public void Switch() { //on and off
-        GameObject gameObject = Resources.Load("Data", typeof(GameObject)) as GameObject;
-        data = gameObject.GetComponent<LoadData>();
+        GameObject dataObject = Resources.Load("Data", typeof(GameObject)) as GameObject;
+        data = dataObject.GetComponent<LoadData>();
 
         // Pause rather than Stop, so turning music back on resumes where it left off.
         if (audioSource.isPlaying) {

@@ -23,8 +23,8 @@ public class MenuControl : MonoBehaviour {
 	public Sprite[] playGameIcons;
 
 	void Awake () {
-		GameObject tempData = Resources.Load("Data", typeof(GameObject)) as GameObject;
-		data = tempData.GetComponent<LoadData>();
+		GameObject dataObject = Resources.Load("Data", typeof(GameObject)) as GameObject;
+		data = dataObject.GetComponent<LoadData>();
 		data.levelType = LevelType.Arcade;   
 
 	}
