@@ -216,7 +216,7 @@ public class TutorialBall : BlockInfo
 
     IEnumerator DestroyBall()
     {
-        // Waits one second, presumably letting the Disappear animation play before the record and
+        // Waits one second, letting the Disappear animation play before the record and
         // object are removed.
         yield return new WaitForSeconds(1f);
         SetRecord(false, -1);
